@@ -50,9 +50,10 @@ namespace KEdImetaBD
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            // A login result of 1 is treated as failure, and the server's error text is passed to
-            // the COM caller.
-            if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            // A login result of 1 is treated as failure, and so is a login that failed on the
+            // transport, which returns 0 with 0 as its data. The error text is passed to the COM
+            // caller.
+            if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }
@@ -656,7 +657,13 @@ namespace KEdImetaBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            IKEdImetaWCF anterior = com;
             com = new ServiceWrapper<IKEdImetaWCF>(valueA, valueB).Channel;
+            // The replaced channel is aborted so that its session and socket are released.
+            if (anterior != null)
+            {
+                ((IClientChannel)anterior).Abort();
+            }
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
