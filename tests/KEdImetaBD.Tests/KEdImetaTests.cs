@@ -41,15 +41,12 @@ namespace KEdImetaBD.Tests
 
         /// <summary>
         /// Logs in as user on a new channel, then the server goes away and a new one listens on the same
-        /// port. Under Mono only the first call on the old channel fails with TimeoutException, and
-        /// a host serves no other connection while one it accepted has sent nothing, so the
-        /// channel before is closed first.
+        /// port. Under Mono only the first call on the old channel fails with TimeoutException.
         /// </summary>
         void LoginAndDropSession(string user)
         {
             object data;
             string error;
-            server.Dispose();
             server.Set_Appserver("localhost", Port.ToString());
             Login(user, out data, out error);
             host.Abort();
