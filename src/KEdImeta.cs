@@ -40,8 +40,8 @@ namespace KEdImetaBD
         /// Endpoint values from the last Set_Appserver call. They are reused to rebuild the channel
         /// on reconnection.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         /// <summary>
         /// The contract requires a session, so a fresh channel starts with no login. The channel is
         /// rebuilt and then the stored login is replayed. It only works after Set_Appserver and
@@ -49,7 +49,7 @@ namespace KEdImetaBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // A login result of 1 is treated as failure, and so is a login that failed on the
             // transport, which returns 0 with 0 as its data. The error text is passed to the COM
             // caller.
@@ -653,10 +653,12 @@ namespace KEdImetaBD
         /// This must run before any other call, because com stays null until it does. The stored
         /// values let a later reconnection rebuild the channel.
         /// </summary>
+        /// <param name="valueA">The server's host name.</param>
+        /// <param name="valueB">The server's TCP port.</param>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
             IKEdImetaWCF anterior = com;
             com = new ServiceWrapper<IKEdImetaWCF>(valueA, valueB).Channel;
             // The replaced channel is aborted so that its session and socket are released.
