@@ -137,7 +137,7 @@ namespace KEdImetaBD
             object[] p_Params;
             // The service contract takes object[], so any non-array value, a string for example,
             // is sent wrapped as a single element.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 p_Params = (object[])Params;
             }
@@ -338,7 +338,7 @@ namespace KEdImetaBD
                 object[] p_params_login = (object[])p_data_in;
                 object[] p_param_out_login;
                 int result = com.ProgramLogin(p_params_login, out p_param_out_login, out p_txtError);
-                p_data_out = (object)p_param_out_login;
+                p_data_out = p_param_out_login;
                 return result;
             }
             catch (FaultException ex)
@@ -490,8 +490,7 @@ namespace KEdImetaBD
                 // The input must be an object[]. A failed cast is reported by the general handler
                 // with its type name.
                 object[] p_param_in = (object[])pDataIN;
-                int result = com.GenerarRMT(p_param_in);
-                return result;
+                return com.GenerarRMT(p_param_in);
             }
             catch (FaultException ex)
             {
